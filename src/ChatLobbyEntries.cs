@@ -1,0 +1,5 @@
+public class ChatLobbyEntries {
+
+public string content = string.Empty;
+public bool ownText = false;
+}
