@@ -844,7 +844,7 @@ public class MultiScript : MonoBehaviour {
 
           correct = false;
         }
-        else if (ownArea[posX+rasporedBrodaX[opponentShipsModel[shipId], rot*4+i], posZ+rasporedBrodaZ[opponentShipsModel[shipId], rot*4+i]] != 0) {
+        else if (opponentArea[posX+rasporedBrodaX[opponentShipsModel[shipId], rot*4+i], posZ+rasporedBrodaZ[opponentShipsModel[shipId], rot*4+i]] != 0) {
         
           correct = false;
         }

@@ -93,7 +93,8 @@ namespace UnityEngine
 			BoxCollider box = found == null ? null : Below(found.transform).Select(t => t.GetComponent<BoxCollider>()).FirstOrDefault(b => b != null);
 			if (box == null || Camera.main == null) { return null; }
 			Vector3 p = Camera.main.WorldToScreenPoint(box.transform.TransformPoint(box.center));
-			return new Vector2(p.x, height - p.y);
+			bool shows = p.z > 0 && p.x >= 0 && p.x < width && p.y >= 0 && p.y < height;
+			return shows ? new Vector2(p.x, height - p.y) : (Vector2?)null;
 		}
 
 		static IEnumerable<Transform> Below(Transform t)
