@@ -3,6 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using System.Threading;
+using System.Threading.Tasks;
+using PlayerIOClient;
 using PlayerIOServer;
 using UnityEngine;
 using Xunit;
@@ -126,4 +129,20 @@ public class Service : IDisposable
 	}
 
 	public void Dispose() { server.Stop(); }
+
+	/// <summary>Calls the service through its client library and waits for the answer.</summary>
+	public static T Ask<T>(Action<Callback<T>, Callback<PlayerIOError>> call)
+	{
+		SynchronizationContext.SetSynchronizationContext(null);
+		TaskCompletionSource<T> answer = new TaskCompletionSource<T>();
+		call(v => answer.SetResult(v), e => answer.SetException(new Exception(e.Message)));
+		Assert.True(answer.Task.Wait(10000));
+		return answer.Task.Result;
+	}
+
+	public DatabaseObject Load(string table, string key)
+	{
+		Client client = Ask<Client>((ok, error) => PlayerIO.Connect("game", "public", "tests", null, null, null, ok, error));
+		return Ask<DatabaseObject>((ok, error) => client.BigDB.Load(table, key, ok, error));
+	}
 }
