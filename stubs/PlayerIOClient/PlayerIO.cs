@@ -9,7 +9,6 @@ using System.Linq;
 using System.Net.Sockets;
 using System.Text.Json.Nodes;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace PlayerIOClient
 {
@@ -58,7 +57,7 @@ namespace PlayerIOClient
 		internal static void Call(JsonObject request, Action<JsonObject> success, Action<string> error)
 		{
 			Action<Action> deliver = Deliverer();
-			Task.Run(() =>
+			new Thread(() =>
 			{
 				JsonObject answer;
 				try
@@ -74,7 +73,7 @@ namespace PlayerIOClient
 				catch (Exception e) { answer = new JsonObject { ["ok"] = false, ["error"] = "The service does not answer: " + e.Message }; }
 				if (answer != null && (bool)answer["ok"]) { deliver(() => success(answer)); }
 				else { deliver(() => error(answer == null ? "No answer" : (string)answer["error"])); }
-			});
+			}) { IsBackground = true }.Start();
 		}
 
 		/// <summary>Joins a room: the first line answers the join, every later line is a room message.</summary>

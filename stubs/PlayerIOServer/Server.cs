@@ -246,8 +246,8 @@ namespace PlayerIOServer
 				member.Send("LobbyJoinedError", seat < 0 ? "Sorry! The lobby is full!" : "Sorry! You are in this lobby already!");
 				return false;
 			}
-			foreach (Member m in seated) { Joined(m, member); }
 			member.seat = seat;
+			foreach (Member m in seated) { Joined(m, member); }
 			foreach (Member m in seated.Append(member).OrderBy(m => m.seat)) { Joined(member, m); }
 			member.Send("PlayerReady", seat, member.user);
 			return true;
