@@ -75,4 +75,208 @@ public class SingleGameTests
 		Assert.True(g.Shows("levelAvatars2"));
 		Assert.Equal(1, PlayerPrefs.GetInt("levelFinished", 0));
 	}
+
+	/// <summary>The groups of ship cells that touch (corners too), largest first.</summary>
+	static List<List<int[]>> Parts(int[,] area)
+	{
+		bool[,] seen = new bool[10, 10];
+		List<List<int[]>> parts = new List<List<int[]>>();
+		for (int x = 0; x < 10; x++)
+		{
+			for (int z = 0; z < 10; z++)
+			{
+				if (area[x, z] == 0 || seen[x, z]) { continue; }
+				List<int[]> part = new List<int[]>();
+				Stack<int[]> open = new Stack<int[]>(new[] { new[] { x, z } });
+				seen[x, z] = true;
+				while (open.Count > 0)
+				{
+					int[] c = open.Pop();
+					part.Add(c);
+					for (int dx = -1; dx <= 1; dx++)
+					{
+						for (int dz = -1; dz <= 1; dz++)
+						{
+							int nx = c[0] + dx, nz = c[1] + dz;
+							if (nx >= 0 && nx < 10 && nz >= 0 && nz < 10 && area[nx, nz] != 0 && !seen[nx, nz]) { seen[nx, nz] = true; open.Push(new[] { nx, nz }); }
+						}
+					}
+				}
+				parts.Add(part);
+			}
+		}
+		return parts.OrderByDescending(p => p.Count).ToList();
+	}
+
+	static int[] Groups(int[,] area) { return Parts(area).Select(p => p.Count).ToArray(); }
+
+	static readonly int[] Fleet = { 4, 3, 3, 2, 2, 2, 1, 1, 1, 1 };
+
+	[Fact]
+	public void RandomFleetsStayOnTheBoardAndNeverTouch()
+	{
+		Game g = new Game();
+		g.ToMenu();
+		Prepare(g, "aTrainingImage");
+		for (int i = 0; i < 25; i++)
+		{
+			Assert.Equal(Fleet, Groups(Game.Get<int[,]>(g.scene.single, "ownArea")));
+			Assert.Equal(Fleet, Groups(Game.Get<int[,]>(g.scene.single, "opponentArea")));
+			g.Do("press aButtonRandom");
+		}
+		// In a match the computer's fleet is placed by the same rule, on its own board: it may
+		// stand where the player's own ships stand.
+		bool sameCell = false;
+		for (int i = 0; i < 20; i++)
+		{
+			g.scene.multi.PrepareNewGame();
+			int[,] own = Game.Get<int[,]>(g.scene.multi, "ownArea"), opponent = Game.Get<int[,]>(g.scene.multi, "opponentArea");
+			Assert.Equal(Fleet, Groups(opponent));
+			for (int x = 0; x < 10; x++) { for (int z = 0; z < 10; z++) { sameCell |= own[x, z] == 1 && opponent[x, z] == 1; } }
+		}
+		Assert.True(sameCell);
+	}
+
+	[Fact]
+	public void PlacementChecksBoundsAndNeighboursAndTheSearchWraps()
+	{
+		Game g = new Game();
+		g.ToMenu();
+		Prepare(g, "aTrainingImage");
+		SingleScript s = g.scene.single;
+		int[,] area = new int[10, 10];
+		Game.Set(s, "ownArea", area);
+		Game.Get<int[]>(s, "ownShipsModel")[9] = 9;
+		Assert.False((bool)Game.Call(s, "IsPosibblePlace", 9, 0, 7, 0));
+		Assert.Equal(new[] { 0, 9 }, (int[])Game.Call(s, "CorrectPosition", 9, 8, 9, 1));
+		area[1, 8] = 1;
+		Assert.Equal(new[] { 0, 0 }, (int[])Game.Call(s, "CorrectPosition", 9, 8, 9, 1));
+		Assert.False((bool)Game.Call(s, "IsPosibblePlace", 0, 2, 7, 0));
+		Assert.True((bool)Game.Call(s, "IsPosibblePlace", 0, 3, 6, 0));
+	}
+
+	[Fact]
+	public void AHitKeepsTheTurnAndASinkMarksTheCellsAround()
+	{
+		Game g = new Game();
+		g.ToMenu();
+		Prepare(g, "aTrainingImage");
+		g.Do("press aButtonStart");
+		SingleScript s = g.scene.single;
+		List<int[]> ship = Parts(Game.Get<int[,]>(s, "opponentArea"))[0];
+		int model = Game.Get<int[]>(s, "opponentShipsModel")[9];
+		foreach (int[] cell in ship)
+		{
+			g.Until(() => s.mainMode == "FirePlayer", 300);
+			g.Do("tap Place" + cell[0] + "_" + cell[1]);
+			Assert.Equal("Fire", s.mainMode);
+			g.Until(() => s.mainMode == "FirePlayer" || s.mainMode == "Opponent");
+			Assert.Equal("FirePlayer", s.mainMode);
+		}
+		Assert.Equal(0, Game.Get<int[,]>(s, "opponentShipsStatus")[9, 0]);
+		Assert.True(g.scene.single.opponentShips[model].activeSelf);
+		foreach (int[] cell in ship)
+		{
+			for (int dx = -1; dx <= 1; dx++)
+			{
+				for (int dz = -1; dz <= 1; dz++)
+				{
+					int x = cell[0] + dx, z = cell[1] + dz;
+					if (x >= 0 && x < 10 && z >= 0 && z < 10) { Assert.True(g.Marked("OpponentAfter", x, z)); }
+				}
+			}
+		}
+		List<string> effects = g.scene.single.newInstantiate.Cast<Transform>().Select(t => t.name).ToList();
+		Assert.Equal(4, effects.Count(n => n == "Effect22(Clone)"));
+		Assert.DoesNotContain("InjOpp9", effects);
+	}
+
+	[Fact]
+	public void TheComputerSinksAShipAndRulesOutTheCellsAround()
+	{
+		Game g = new Game();
+		g.ToMenu();
+		Prepare(g, "aTrainingImage");
+		g.Do("press aButtonStart");
+		SingleScript s = g.scene.single;
+		int[,] own = Game.Get<int[,]>(s, "ownShipsStatus");
+		Game.Set(s, "placeX", own[0, 1]);
+		Game.Set(s, "placeZ", own[0, 2]);
+		s.mainMode = "FireOpponent";
+		g.Until(() => s.mainMode == "OpponentExplosion", 3);
+		int[,] known = Game.Get<int[,]>(s, "currentArrea");
+		Assert.Equal(0, own[0, 0]);
+		Assert.Equal("FireOpponent", s.nextMode);
+		for (int x = own[0, 1] - 1; x <= own[0, 1] + 1; x++)
+		{
+			for (int z = own[0, 2] - 1; z <= own[0, 2] + 1; z++)
+			{
+				if (x >= 0 && x < 10 && z >= 0 && z < 10 && (x != own[0, 1] || z != own[0, 2]))
+				{
+					Assert.Equal(7, known[x, z]);
+					Assert.True(g.Marked("OwnAfter", x, z));
+				}
+			}
+		}
+	}
+
+	[Fact]
+	public void TheComputerAimsNextToAHitElseAtTheLargestOpenWater()
+	{
+		Game g = new Game();
+		g.ToMenu();
+		Prepare(g, "aTrainingImage");
+		SingleScript s = g.scene.single;
+		int[,] known = new int[10, 10];
+		known[4, 4] = 9;
+		known[5, 4] = known[3, 4] = known[4, 5] = known[4, 3] = 8;
+		Game.Set(s, "currentArrea", known);
+		Game.Call(s, "SmartOpponent");
+		int px = Game.Get<int>(s, "placeX"), pz = Game.Get<int>(s, "placeZ");
+		Assert.Equal(1, Math.Abs(px - 4) + Math.Abs(pz - 4));
+		Assert.Equal(7, known[px, pz]);
+
+		known = new int[10, 10];
+		for (int z = 0; z < 10; z++) { known[3, z] = 7; }
+		Game.Set(s, "currentArrea", known);
+		for (int i = 0; i < 10; i++)
+		{
+			Game.Call(s, "NewSmartMove");
+			Assert.True(Game.Get<int>(s, "placeX") > 3);
+		}
+
+		g.scene.start.levelId = 0;
+		known = new int[10, 10];
+		for (int x = 0; x < 10; x++) { for (int z = 0; z < 10; z++) { known[x, z] = 7; } }
+		known[6, 2] = 0;
+		Game.Set(s, "currentArrea", known);
+		Game.Call(s, "NewSmartMove");
+		Assert.Equal(6, Game.Get<int>(s, "placeX"));
+		Assert.Equal(2, Game.Get<int>(s, "placeZ"));
+	}
+
+	[Fact]
+	public void EditPicksAShipAndMovesRotatesAndReshapesIt()
+	{
+		Game g = new Game();
+		g.ToMenu();
+		Prepare(g, "aTrainingImage");
+		SingleScript s = g.scene.single;
+		int[] models = Game.Get<int[]>(s, "ownShipsModel");
+		g.Do("press aEdit", "tap ShipOwn" + models[9] + "_0");
+		Assert.Equal("EditOk", s.mainMode);
+		Assert.Equal(9, s.editId);
+		int changes = 0;
+		foreach (string button in new[] { "aRorateRight", "aArrowLeft", "aArrowDown", "aTransformShip", "aRorateLeft", "aArrowRight", "aArrowUp" })
+		{
+			string before = string.Join(",", Game.Get<int[,]>(s, "ownArea").Cast<int>()) + models[9];
+			if (!g.Shows(button)) { continue; }
+			g.Do("press " + button);
+			changes += before != string.Join(",", Game.Get<int[,]>(s, "ownArea").Cast<int>()) + models[9] ? 1 : 0;
+			Assert.Equal(Fleet, Groups(Game.Get<int[,]>(s, "ownArea")));
+		}
+		Assert.True(changes > 0);
+		g.Do("press aTextureBack");
+		Assert.Equal("Options", s.mainMode);
+	}
 }
