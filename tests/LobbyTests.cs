@@ -58,12 +58,13 @@ public class LobbyTests
 			other.Do("press aButtonMultiPlayers");
 			other.WaitFor("Players: 1");
 			Assert.True(other.Shows("Players: 10") && other.Shows("Empty"));
-			g.Do("press aButtonShare");
+			Enter(other, "aLobbyButtons1");
+			Press(g, other, "press aButtonShare");
 			Assert.Contains("share: share sheet opened", g.output.ToString());
-			g.WaitFor("Send");
+			Game.Both(g, other, () => g.Shows("Send"), 10);
 			g.Fill(0, "hello");
-			g.Do("press Send");
-			g.WaitFor("eve says:\nhello\n");
+			Press(g, other, "press Send");
+			Game.Both(g, other, () => g.Shows("eve says:\nhello\n") && other.Shows("eve says:\nhello\n"), 10);
 		}
 	}
 

@@ -245,7 +245,7 @@ namespace UnityEngine
 		public static void BeginVertical(params GUILayoutOption[] options) { Open(false); }
 		public static void EndVertical() { Close(); }
 
-		/// <summary>A view over the rest of the area; the position is clamped to the content of its last draw.</summary>
+		/// <summary>A view over the rest of the area, shown at the position clamped to the content of its last draw.</summary>
 		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options)
 		{
 			Group parent = groups.Peek();
@@ -253,8 +253,7 @@ namespace UnityEngine
 			string key = windowId + "/" + scrollIndex++;
 			Vector2 content;
 			contentSizes.TryGetValue(key, out content);
-			scrollPosition.x = Math.Max(0, Math.Min(scrollPosition.x, content.x - view.width));
-			scrollPosition.y = Math.Max(0, Math.Min(scrollPosition.y, content.y - view.height));
+			Vector2 shown = new Vector2(Math.Max(0, Math.Min(scrollPosition.x, content.x - view.width)), Math.Max(0, Math.Min(scrollPosition.y, content.y - view.height)));
 			GUI.Area outer = GUI.areas.Peek();
 			Rect clip = new Rect(outer.x + view.x, outer.y + view.y, view.width, view.height);
 			if (outer.clip != null)
@@ -263,9 +262,10 @@ namespace UnityEngine
 				float x1 = Math.Max(clip.x, c.x), y1 = Math.Max(clip.y, c.y);
 				clip = new Rect(x1, y1, Math.Max(0, Math.Min(clip.x + clip.width, c.x + c.width) - x1), Math.Max(0, Math.Min(clip.y + clip.height, c.y + c.height) - y1));
 			}
-			GUI.areas.Push(new GUI.Area { x = outer.x + view.x - scrollPosition.x, y = outer.y + view.y - scrollPosition.y, clip = clip });
+			GUI.areas.Push(new GUI.Area { x = outer.x + view.x - shown.x, y = outer.y + view.y - shown.y, clip = clip });
 			groups.Push(new Group { width = view.width, view = view, scrollKey = key });
-			return scrollPosition;
+			// The content is measured as it is drawn, so a position past it holds until the next draw.
+			return new Vector2(Math.Max(0, scrollPosition.x), Math.Max(0, scrollPosition.y));
 		}
 
 		public static void EndScrollView()
