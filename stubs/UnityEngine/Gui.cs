@@ -237,7 +237,7 @@ namespace UnityEngine
 			Group parent = groups.Peek();
 			float used = g.horizontal ? g.extent : g.y - g.startY;
 			float across = g.horizontal ? g.x - g.startX : g.extent;
-			if (parent.horizontal) { Next(across, used); } else { Next(g.horizontal ? across : g.width, g.horizontal ? used : used); }
+			Next(parent.horizontal || g.horizontal ? across : g.width, used);
 		}
 
 		public static void BeginHorizontal(params GUILayoutOption[] options) { Open(true); }

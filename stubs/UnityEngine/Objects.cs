@@ -48,7 +48,6 @@ namespace UnityEngine
 			World.Current.objects.Add(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive(bool value) { active = value; }
@@ -107,7 +106,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
 
@@ -194,15 +192,13 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
-
-	public class WaitForSeconds : YieldInstruction
+	public class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public class Coroutine : YieldInstruction
+	public class Coroutine
 	{
 		internal readonly MonoBehaviour owner;
 		readonly IEnumerator routine;
@@ -320,10 +316,10 @@ namespace UnityEngine
 	public class Font : Object { }
 	public class AudioClip : Object { }
 
+	/// <summary>Nothing is rendered, so a material keeps no textures.</summary>
 	public class Material : Object
 	{
-		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
+		public void SetTexture(string propertyName, Texture texture) { }
 	}
 
 	/// <summary>Plays nothing; it keeps whether the music would be playing.</summary>

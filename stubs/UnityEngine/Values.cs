@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
-		public override string ToString() { return "(" + x + ", " + y + ")"; }
 	}
 
 	public struct Vector3
@@ -20,7 +19,6 @@ namespace UnityEngine
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public Vector3 normalized { get { float m = magnitude; return m > 0 ? this * (1f / m) : this; } }
-		public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
 	}
 
 	public struct Quaternion
@@ -124,13 +122,11 @@ namespace UnityEngine
 	{
 		static readonly System.Random random = new System.Random();
 		public static int Range(int min, int max) { lock (random) { return random.Next(min, max); } }
-		public static float Range(float min, float max) { lock (random) { return min + (float)random.NextDouble() * (max - min); } }
 	}
 
 	public static class Time
 	{
 		public static float deltaTime { get { return World.FrameTime; } }
-		public static float time { get { return World.Current.time; } }
 	}
 
 	public enum KeyCode { Escape }
