@@ -20,7 +20,6 @@ namespace PlayerIOClient
 	{
 		public readonly string Message;
 		public PlayerIOError(string message) { Message = message; }
-		public override string ToString() { return Message; }
 	}
 
 	public class PlayerIORegistrationError : PlayerIOError
