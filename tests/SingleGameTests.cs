@@ -16,6 +16,26 @@ public class SingleGameTests
 		g.WaitFor("aButtonRandom");
 	}
 
+	static Game Training()
+	{
+		Game g = new Game();
+		g.ToMenu();
+		Prepare(g, "aTrainingImage");
+		return g;
+	}
+
+	/// <summary>The cells of the board around a cell, corners too.</summary>
+	static IEnumerable<int[]> Around(int[] cell)
+	{
+		for (int x = cell[0] - 1; x <= cell[0] + 1; x++)
+		{
+			for (int z = cell[1] - 1; z <= cell[1] + 1; z++)
+			{
+				if (x >= 0 && x < 10 && z >= 0 && z < 10 && (x != cell[0] || z != cell[1])) { yield return new[] { x, z }; }
+			}
+		}
+	}
+
 	/// <summary>Fires at the cells the chooser gives until the game is over; returns what the end said.</summary>
 	static string Play(Game g, Func<int[]> choose)
 	{
@@ -53,9 +73,7 @@ public class SingleGameTests
 	[Fact]
 	public void TrainingGamePlaysToItsEndAndBackToTheOpponents()
 	{
-		Game g = new Game();
-		g.ToMenu();
-		Prepare(g, "aTrainingImage");
+		Game g = Training();
 		string end = Play(g, () => AnyCell(g));
 		Assert.Contains(end, new[] { "You are the WINNER!", "You lost!" });
 		g.Do("press aButtonNewGame");
@@ -115,9 +133,7 @@ public class SingleGameTests
 	[Fact]
 	public void RandomFleetsStayOnTheBoardAndNeverTouch()
 	{
-		Game g = new Game();
-		g.ToMenu();
-		Prepare(g, "aTrainingImage");
+		Game g = Training();
 		for (int i = 0; i < 25; i++)
 		{
 			Assert.Equal(Fleet, Groups(Game.Get<int[,]>(g.scene.single, "ownArea")));
@@ -140,9 +156,7 @@ public class SingleGameTests
 	[Fact]
 	public void PlacementChecksBoundsAndNeighboursAndTheSearchWraps()
 	{
-		Game g = new Game();
-		g.ToMenu();
-		Prepare(g, "aTrainingImage");
+		Game g = Training();
 		SingleScript s = g.scene.single;
 		int[,] area = new int[10, 10];
 		Game.Set(s, "ownArea", area);
@@ -158,9 +172,7 @@ public class SingleGameTests
 	[Fact]
 	public void AHitKeepsTheTurnAndASinkMarksTheCellsAround()
 	{
-		Game g = new Game();
-		g.ToMenu();
-		Prepare(g, "aTrainingImage");
+		Game g = Training();
 		g.Do("press aButtonStart");
 		SingleScript s = g.scene.single;
 		List<int[]> ship = Parts(Game.Get<int[,]>(s, "opponentArea"))[0];
@@ -175,17 +187,7 @@ public class SingleGameTests
 		}
 		Assert.Equal(0, Game.Get<int[,]>(s, "opponentShipsStatus")[9, 0]);
 		Assert.True(g.scene.single.opponentShips[model].activeSelf);
-		foreach (int[] cell in ship)
-		{
-			for (int dx = -1; dx <= 1; dx++)
-			{
-				for (int dz = -1; dz <= 1; dz++)
-				{
-					int x = cell[0] + dx, z = cell[1] + dz;
-					if (x >= 0 && x < 10 && z >= 0 && z < 10) { Assert.True(g.Marked("OpponentAfter", x, z)); }
-				}
-			}
-		}
+		foreach (int[] cell in ship.SelectMany(Around)) { Assert.True(g.Marked("OpponentAfter", cell[0], cell[1])); }
 		List<string> effects = g.scene.single.newInstantiate.Cast<Transform>().Select(t => t.name).ToList();
 		Assert.Equal(4, effects.Count(n => n == "Effect22(Clone)"));
 		Assert.DoesNotContain("InjOpp9", effects);
@@ -194,9 +196,7 @@ public class SingleGameTests
 	[Fact]
 	public void TheComputerSinksAShipAndRulesOutTheCellsAround()
 	{
-		Game g = new Game();
-		g.ToMenu();
-		Prepare(g, "aTrainingImage");
+		Game g = Training();
 		g.Do("press aButtonStart");
 		SingleScript s = g.scene.single;
 		int[,] own = Game.Get<int[,]>(s, "ownShipsStatus");
@@ -207,25 +207,17 @@ public class SingleGameTests
 		int[,] known = Game.Get<int[,]>(s, "currentArrea");
 		Assert.Equal(0, own[0, 0]);
 		Assert.Equal("FireOpponent", s.nextMode);
-		for (int x = own[0, 1] - 1; x <= own[0, 1] + 1; x++)
+		foreach (int[] cell in Around(new[] { own[0, 1], own[0, 2] }))
 		{
-			for (int z = own[0, 2] - 1; z <= own[0, 2] + 1; z++)
-			{
-				if (x >= 0 && x < 10 && z >= 0 && z < 10 && (x != own[0, 1] || z != own[0, 2]))
-				{
-					Assert.Equal(7, known[x, z]);
-					Assert.True(g.Marked("OwnAfter", x, z));
-				}
-			}
+			Assert.Equal(7, known[cell[0], cell[1]]);
+			Assert.True(g.Marked("OwnAfter", cell[0], cell[1]));
 		}
 	}
 
 	[Fact]
 	public void TheComputerAimsNextToAHitElseAtTheLargestOpenWater()
 	{
-		Game g = new Game();
-		g.ToMenu();
-		Prepare(g, "aTrainingImage");
+		Game g = Training();
 		SingleScript s = g.scene.single;
 		int[,] known = new int[10, 10];
 		known[4, 4] = 9;
@@ -258,9 +250,7 @@ public class SingleGameTests
 	[Fact]
 	public void EditPicksAShipAndMovesRotatesAndReshapesIt()
 	{
-		Game g = new Game();
-		g.ToMenu();
-		Prepare(g, "aTrainingImage");
+		Game g = Training();
 		SingleScript s = g.scene.single;
 		int[] models = Game.Get<int[]>(s, "ownShipsModel");
 		g.Do("press aEdit", "tap ShipOwn" + models[9] + "_0");
