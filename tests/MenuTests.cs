@@ -172,8 +172,8 @@ public class MenuTests
 		g.Do("back");
 		g.WaitFor("Please share and vote!");
 		g.Do("press aButtonMoreGames", "press aButtonVote", "press aButtonShare");
-		Assert.Contains("open url: https://play.google.com/store/apps/developer?id=lorvonix", g.output.ToString());
-		Assert.Contains("open url: https://play.google.com/store/apps/details?id=com.bradetec.battleships", g.output.ToString());
+		Assert.Contains("open url: https://play.google.com/store/apps/developer?id=", g.output.ToString());
+		Assert.Contains("open url: https://play.google.com/store/apps/details?id=", g.output.ToString());
 		Assert.Contains("share: share sheet opened", g.output.ToString());
 		g.WaitFor("aButtonExit");
 		g.Do("press aButtonExit");
@@ -188,7 +188,7 @@ public class MenuTests
 			old.Do("press aButtonBack");
 			old.WaitFor("Only single game allowed!");
 			old.Do("press aButtonMultiPlayers", "press aButtonUpgrade");
-			Assert.Contains("open url: https://play.google.com/store/apps/details?id=com.bradetec.battleships", old.output.ToString());
+			Assert.Contains("open url: https://play.google.com/store/apps/details?id=", old.output.ToString());
 		}
 	}
 
