@@ -531,6 +531,7 @@ public class StartScript : MonoBehaviour
 				}
 				else
 				{
+					registeredId = profile.GetInt("RegisterId");
 					IsOkInstalledOkAppVersion();
 				}
 			},

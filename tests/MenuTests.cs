@@ -98,12 +98,17 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ProfileSavesAvatarAndFlag()
+	public void ProfileSavesAvatarAndFlagAndKeepsTheSixthPlayerFromAvatarsNineAndTen()
 	{
-		using (Service service = new Service())
+		using (Service service = new Service("{ \"RegisteredUsers\": { \"Default\": { \"NextRegisterId\": 6, \"InstalledAppVersion\": 1 } } }"))
 		{
-			Game g = Registered("eli");
-			g.Do("press aButtonProfile", "press profileAvatars0", "press aTextureRotateRight", "press aButtonSave");
+			Game g = new Game(Registered("eli").prefs, 5);
+			g.ToMenu();
+			g.WaitFor("Hi eli");
+			g.Do("press aButtonProfile");
+			int[] shown = Enumerable.Range(0, 10).Select(i => { g.Do("press profileAvatars" + g.scene.start.avatarId); return g.scene.start.avatarId; }).ToArray();
+			Assert.Equal(new[] { 11, 8, 7, 6, 5, 4, 3, 2, 1, 11 }, shown);
+			g.Do("press aTextureRotateRight", "press aButtonSave");
 			Assert.True(g.Shows("profileAvatars11") && g.Shows("aFlagImages0") && g.Shows("aTextureMedals0"));
 			g.Until(() => service.Load("PlayerObjects", "eli").GetInt("Avatar") == 11);
 			Assert.Equal(0, service.Load("PlayerObjects", "eli").GetInt("Flag"));
