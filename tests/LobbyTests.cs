@@ -110,15 +110,12 @@ public class LobbyTests
 			Assert.Equal(1, service.Load("PlayerObjects", "rob").GetInt("Lost"));
 			Press(a, b, "press aButtonBack");
 			Game.Both(a, b, () => a.Shows("pia ( Rating = 1002 )") && a.Shows("rob ( Rating = 998 )"), 10);
-			Press(a, b, "press aTextureBack");
-			Game.Both(a, b, () => a.Shows("aLobbyButtons0"), 10);
-			Press(a, b, "press aTextureBack");
-			Press(a, b, "press aButtonTopPlayers");
-			Game.Both(a, b, () => a.Shows("1. pia\nRating: ( 1002 )   Won / Lost ( 1 / 0 )") && a.Shows("2. rob\nRating: ( 998 )   Won / Lost ( 0 / 1 )"), 10);
 			Game again = new Game(b.prefs, 5);
 			again.ToMenu();
 			again.WaitFor("Hi rob");
-			again.Do("press aButtonStatistics");
+			again.Do("press aButtonTopPlayers");
+			again.Until(() => again.Shows("1. pia\nRating: ( 1002 )   Won / Lost ( 1 / 0 )") && again.Shows("2. rob\nRating: ( 998 )   Won / Lost ( 0 / 1 )"));
+			again.Do("press aTextureBack", "press aButtonStatistics");
 			again.Until(() => again.world.Screen.Any(d => d.text.StartsWith("1. ") && d.text.EndsWith(" pia")) && again.Shows("W/L: 0 / 1") && again.Shows("Rating: 998"));
 		}
 	}

@@ -177,6 +177,9 @@ public class SingleGameTests
 		SingleScript s = g.scene.single;
 		List<int[]> ship = Parts(Game.Get<int[,]>(s, "opponentArea"))[0];
 		int model = Game.Get<int[]>(s, "opponentShipsModel")[9];
+		g.Until(() => s.mainMode == "FirePlayer", 300);
+		// The computer may fire first and sink a ship of the player's: count only the player's sink.
+		int fires = Fires(g);
 		foreach (int[] cell in ship)
 		{
 			g.Until(() => s.mainMode == "FirePlayer", 300);
@@ -188,10 +191,11 @@ public class SingleGameTests
 		Assert.Equal(0, Game.Get<int[,]>(s, "opponentShipsStatus")[9, 0]);
 		Assert.True(g.scene.single.opponentShips[model].activeSelf);
 		foreach (int[] cell in ship.SelectMany(Around)) { Assert.True(g.Marked("OpponentAfter", cell[0], cell[1])); }
-		List<string> effects = g.scene.single.newInstantiate.Cast<Transform>().Select(t => t.name).ToList();
-		Assert.Equal(4, effects.Count(n => n == "Effect22(Clone)"));
-		Assert.DoesNotContain("InjOpp9", effects);
+		Assert.Equal(fires + 4, Fires(g));
+		Assert.DoesNotContain(g.scene.single.newInstantiate.Cast<Transform>(), t => t.name == "InjOpp9");
 	}
+
+	static int Fires(Game g) { return g.scene.single.newInstantiate.Cast<Transform>().Count(t => t.name == "Effect22(Clone)"); }
 
 	[Fact]
 	public void TheComputerSinksAShipAndRulesOutTheCellsAround()
@@ -252,20 +256,29 @@ public class SingleGameTests
 	{
 		Game g = Training();
 		SingleScript s = g.scene.single;
+		string[] buttons = { "aRorateRight", "aArrowLeft", "aArrowDown", "aTransformShip", "aRorateLeft", "aArrowRight", "aArrowUp" };
+		// A tap on a button also picks the ship under it: at 100 degrees the own board lies below the buttons.
+		g.Do("press aCamera", "press aZoomMinus", "press aZoomMinus", "press aZoomMinus", "press aButtonBack");
+		g.Do("press aEdit", "tap ShipOwn" + Game.Get<int[]>(s, "ownShipsModel")[9] + "_0");
+		// In some random fleets ship 9 is boxed in and the code offers it no move: draw another.
+		for (int draws = 0; !buttons.Any(g.Shows); draws++)
+		{
+			Assert.True(draws < 20, "no ship 9 that the code offers a move for");
+			g.Do("press aTextureBack", "press aButtonRandom", "press aEdit");
+			g.Do("tap ShipOwn" + Game.Get<int[]>(s, "ownShipsModel")[9] + "_0");
+		}
 		int[] models = Game.Get<int[]>(s, "ownShipsModel");
-		g.Do("press aEdit", "tap ShipOwn" + models[9] + "_0");
 		Assert.Equal("EditOk", s.mainMode);
 		Assert.Equal(9, s.editId);
-		int changes = 0;
-		foreach (string button in new[] { "aRorateRight", "aArrowLeft", "aArrowDown", "aTransformShip", "aRorateLeft", "aArrowRight", "aArrowUp" })
+		Func<string> edited = () => string.Join(",", Game.Get<int[,]>(s, "ownArea").Cast<int>()) + models[9] + s.ownShips[models[9]].transform.localEulerAngles.y;
+		foreach (string button in buttons)
 		{
-			string before = string.Join(",", Game.Get<int[,]>(s, "ownArea").Cast<int>()) + models[9];
 			if (!g.Shows(button)) { continue; }
+			string before = edited();
 			g.Do("press " + button);
-			changes += before != string.Join(",", Game.Get<int[,]>(s, "ownArea").Cast<int>()) + models[9] ? 1 : 0;
+			Assert.True(before != edited(), button);
 			Assert.Equal(Fleet, Groups(Game.Get<int[,]>(s, "ownArea")));
 		}
-		Assert.True(changes > 0);
 		g.Do("press aTextureBack");
 		Assert.Equal("Options", s.mainMode);
 	}
