@@ -633,7 +633,7 @@ if (mainMode != "Closed"){
 			lobbyConnection.Send("ChallengeAnswer", opponentId, matchPassword, "Yes", lobbyPlayers[ownId] + " accept your challenge!");
 			ChangeStatus(3);
 			prepare321 = 0;
-			mainMode = "PrepareMatch";
+			NowIsPrepareMode();
 		}						
 
 // ###### Prepare mode #################################################################

@@ -57,6 +57,10 @@ public class MultiScript : MonoBehaviour {
 	
   public string isMouseDown = "no";
   public bool touchDoubleMode;
+  // A tap or the back key holds for one frame. Update keeps it until the next FixedUpdate tick,
+  // since a frame may run no tick, or several.
+  bool fire1Down;
+  bool escapeDown;
 	
 	public GameObject ownAreaObject;
 	public GameObject opponentAreaObject;
@@ -1129,6 +1133,11 @@ public class MultiScript : MonoBehaviour {
 			}
 		}
   
+  void Update () {
+    fire1Down = fire1Down || Input.GetButtonDown("Fire1");
+    escapeDown = escapeDown || Input.GetKeyDown(KeyCode.Escape);
+  }
+
   /// <summary>
   /// Drives input picking and all tick-based animations. Frame counts are FixedUpdate steps, so
   /// animation lengths follow the fixed timestep rather than the frame rate.
@@ -1154,7 +1163,7 @@ public class MultiScript : MonoBehaviour {
           }
         }
         
-        if (Input.GetButtonDown("Fire1") && !touchDoubleMode && Physics.Raycast(ray, out hit, 100) && hit.collider != null && hit.collider.gameObject.name.Length >= 3) {
+        if (fire1Down && !touchDoubleMode && Physics.Raycast(ray, out hit, 100) && hit.collider != null && hit.collider.gameObject.name.Length >= 3) {
 
           // The clicked collider belongs to a part of a ship model. The prefix test accepts only
           // those part names, and the walk up to the "Player"-tagged parent finds the whole ship.
@@ -1202,7 +1211,7 @@ public class MultiScript : MonoBehaviour {
 				// Grid cells are named "Place" followed by the x digit at index 5 and the z digit
 				// at index 7, eight characters in all. Cells already shot show their marker and
 				// cannot be chosen again.
-				if (Input.GetButtonDown("Fire1") && Physics.Raycast(ray, out hit, 100) && hit.collider != null && hit.collider.gameObject.name.Length == 8 && hit.collider.gameObject.name.Substring(0,5) == "Place") {
+				if (fire1Down && Physics.Raycast(ray, out hit, 100) && hit.collider != null && hit.collider.gameObject.name.Length == 8 && hit.collider.gameObject.name.Substring(0,5) == "Place") {
 					placeX = Int32.Parse(hit.collider.gameObject.name.Substring(5,1));
 					placeZ = Int32.Parse(hit.collider.gameObject.name.Substring(7,1));
 
@@ -1709,7 +1718,7 @@ public class MultiScript : MonoBehaviour {
                       
                       if (currentArrea[x,z] == 8) {
                         
-                        currentArrea[x,z] = 0;
+                        currentArrea[x,z] = 7;
                         ownAfterFields[x, z].SetActive(true);
                       }
                     }
@@ -1841,7 +1850,7 @@ public class MultiScript : MonoBehaviour {
       
 			// Android back during play counts as a resignation and a loss. After the game is over,
 			// it returns to the lobby.
-			if (Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape)) {
+			if (Application.platform == RuntimePlatform.Android && escapeDown) {
       
         if (mainMode != "WinnerOpponent" && mainMode != "WinnerPlayer") {
 
@@ -1855,6 +1864,8 @@ public class MultiScript : MonoBehaviour {
         }
 			}
   	}
+    fire1Down = false;
+    escapeDown = false;
   }
 
   /// <summary>
@@ -2937,13 +2948,16 @@ public class MultiScript : MonoBehaviour {
   }
 
   /// <summary>
-  /// A 2-second pause before the computer shoots, so the previous result stays visible.
+  /// A 2-second pause before the computer shoots, so the previous result stays visible. It shoots
+  /// only if the match still waits for it.
   /// </summary>
   IEnumerator OpponentFire () {
 
     yield return new WaitForSeconds(2);
     
-    SmartOpponent();
+    if (mainMode == "Waiting") {
+      SmartOpponent();
+    }
   }
   
   /// <summary>

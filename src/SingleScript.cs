@@ -53,6 +53,10 @@ public class SingleScript : MonoBehaviour {
     string[] shipNames;
 
      public bool touchDoubleMode = false; 
+    // A tap or the back key holds for one frame. Update keeps it until the next FixedUpdate tick,
+    // since a frame may run no tick, or several.
+    bool fire1Down = false;
+    bool escapeDown = false;
 
     public GameObject ownAreaObject;
     public GameObject opponentAreaObject;
@@ -730,6 +734,11 @@ public class SingleScript : MonoBehaviour {
         }
     }
 
+    void Update () {
+        fire1Down = fire1Down || Input.GetButtonDown("Fire1");
+        escapeDown = escapeDown || Input.GetKeyDown(KeyCode.Escape);
+    }
+
     // FixedUpdate() is called 50 times per second
     void FixedUpdate () {
         // FixedUpdate runs at the fixed timestep, so frame counters such as animId<90 time the
@@ -782,7 +791,7 @@ public class SingleScript : MonoBehaviour {
                             touchDoubleMode = true;
                         }                        
                     }
-                    if(Input.GetButtonDown("Fire1") && touchDoubleMode==false){
+                    if(fire1Down && touchDoubleMode==false){
                         if (Physics.Raycast(ray, out hit, 100)){
                             if (hit.collider != null) {
                                 if(hit.collider.gameObject.name.Length >= 3) {                                
@@ -818,7 +827,7 @@ public class SingleScript : MonoBehaviour {
                     // Only colliders named "Place" + x + "_"-style 8 characters count. The x digit
                     // is at index 5 and the z digit at index 7. A cell already marked as shot
                     // cannot be targeted again.
-                    if(Input.GetButtonDown("Fire1") && Physics.Raycast(ray, out hit, 100) && hit.collider!=null && hit.collider.gameObject.name.Length==8 && hit.collider.gameObject.name.Substring(0,5)=="Place"){
+                    if(fire1Down && Physics.Raycast(ray, out hit, 100) && hit.collider!=null && hit.collider.gameObject.name.Length==8 && hit.collider.gameObject.name.Substring(0,5)=="Place"){
                         placeX = int.Parse(hit.collider.gameObject.name.Substring(5,1));
                         placeZ = int.Parse(hit.collider.gameObject.name.Substring(7,1));
                         if (opponentAfterFields[placeX,placeZ].activeSelf==false) {
@@ -1188,11 +1197,13 @@ public class SingleScript : MonoBehaviour {
             
             // The Android back key asks to leave. backMode lets the "No" answer return to the mode
             // it came from.
-            if(Application.platform == RuntimePlatform.Android && Input.GetKeyDown(KeyCode.Escape)) {
+            if(Application.platform == RuntimePlatform.Android && escapeDown) {
                 backMode = mainMode;
                 mainMode = "BackToOptions";
             }
         }
+        fire1Down = false;
+        escapeDown = false;
     }
 
     /// <summary>
@@ -1979,6 +1990,13 @@ public class SingleScript : MonoBehaviour {
 
     IEnumerator Wait1() {
         yield return new WaitForSeconds(1);
+        // The countdown holds while the back key's question shows, and ends once the game is left.
+        if(mainMode=="BackToOptions"){
+            Odbrojavanje();
+        }
+        if(mainMode!="Start"){
+            yield break;
+        }
         startId--;
         if(startId>0){
             Odbrojavanje();
@@ -1997,7 +2015,7 @@ public class SingleScript : MonoBehaviour {
 
     /// <summary>
     /// Slides the camera by the offset between the two boards, keeping its angle. For the
-    /// opponent's turn, its shot starts two seconds later.
+    /// opponent's turn, its shot starts two seconds later if the game is still at that turn.
     /// </summary>
     void MoveCamera() {
         if(mainMode=="CameraToPlayer"){
@@ -2183,7 +2201,9 @@ public class SingleScript : MonoBehaviour {
     
     IEnumerator OpponentFire() {
         yield return new WaitForSeconds(2);
-        SmartOpponent();
+        if(mainMode=="FireOpponent"){
+            SmartOpponent();
+        }
     }
 
     /// <summary>

@@ -316,6 +316,10 @@ public class StartScript : MonoBehaviour
 		yield return new WaitForSeconds(10.0f);
 		if (mainMode == "Moment")
 		{
+			if (playerClient == null)
+			{
+				userId = "0";
+			}
 			mainMode = "MainMenu";
 		}
 	}
@@ -328,6 +332,8 @@ public class StartScript : MonoBehaviour
 		userName = "Guest";
 		userPassword = "******";
 		userEmail = "------";
+		PlayerPrefs.SetString("userEmail", userEmail);
+		PlayerPrefs.SetString("userPassword", userPassword);
 		if (Application.platform == RuntimePlatform.Android)
 		{
 			playerClient.Logout();
@@ -590,13 +596,22 @@ public class StartScript : MonoBehaviour
 			});
 	}
 
+	// The back key holds for one frame. Update keeps it until the next FixedUpdate tick, since a
+	// frame may run no tick, or several.
+	bool escapeDown = false;
+
+	void Update()
+	{
+		escapeDown = escapeDown || Input.GetKeyDown(KeyCode.Escape);
+	}
+
 	void FixedUpdate()
 	{
 		if (mainMode != "Single" && mainMode != "Multi")
 		{
 			if (Application.platform == RuntimePlatform.Android)
 			{
-				if (Input.GetKeyDown(KeyCode.Escape))
+				if (escapeDown)
 				{
 
 					if (mainMode != "End")
@@ -626,6 +641,7 @@ public class StartScript : MonoBehaviour
 				}
 			}
 		}
+		escapeDown = false;
 	}
 
 	private void GlobalRecordsWindow(int id)
@@ -1173,7 +1189,7 @@ public class StartScript : MonoBehaviour
 					profile.Set("Flag", flagId);
 					PlayerPrefs.SetInt("Flag", flagId);
 					ownMaterial.SetTexture("_MainTex", aFlagImages[flagId]);
-					profile.Save(null);
+					profile.Save(null, delegate (PlayerIOError error) { mainMessage = "Internet error!"; });
 					mainMessage = string.Empty;
 				}
 				if (GUI.Button(new Rect(margineX + fieldWidth * 13.5f, margineY + fieldHeight * 11f, fieldWidth * 6.5f, fieldHeight * 2f), aButtonBack, mainStyle)

@@ -79,6 +79,13 @@ public class LobbyTests
 			Game.Both(a, b, () => a.Shows("aButtonAskForTheGame"), 30);
 			Press(a, b, "press aButtonAskForTheGame");
 			Game.Both(a, b, () => b.Shows("aButtonAccept"), 30);
+			// rob accepts after pia stopped waiting (10 s) but within his own 12 s: no match starts,
+			// and his wait for it runs out, back to the players.
+			Game.Both(a, b, () => a.scene.lobby.mainMode == "Moment", 11);
+			Press(b, a, "press aButtonAccept");
+			Game.Both(a, b, () => b.scene.lobby.mainMode == "ShowPlayers" && a.Shows("aButtonAskForTheGame"), 25);
+			Press(a, b, "press aButtonAskForTheGame");
+			Game.Both(a, b, () => b.Shows("aButtonAccept"), 30);
 			Press(b, a, "press aButtonAccept");
 			Game.Both(a, b, () => a.scene.multi.mainMode == "Options" && b.scene.multi.mainMode == "Options", 30);
 			ZoomOut(a, b);
@@ -164,6 +171,19 @@ public class LobbyTests
 			g.Until(() => g.scene.start.profile.GetInt("Rating") == 993, 10);
 			Assert.Equal(993, service.Load("PlayerObjects", "ray").GetInt("Rating"));
 			Assert.Equal(1, service.Load("PlayerObjects", "ray").GetInt("Lost"));
+			Assert.Equal("You lost!", g.scene.lobby.mainMessage);
+		}
+		using (new Service())
+		{
+			// The back key while the computer player waits to shoot: the match ends there.
+			Game g = Registered("sid");
+			Challenge(g, "AI-Kid ( Rating = 950 )");
+			g.Do("press aCamera", "press aZoomMinus", "press aZoomMinus", "press aZoomMinus", "press aZoomMinus", "press aZoomMinus", "press aButtonBack");
+			g.Until(() => g.scene.multi.mainMode == "IzaberiMetu" || g.scene.multi.mainMode == "Waiting");
+			if (g.scene.multi.mainMode == "IzaberiMetu") { g.Do(Tap(Cell(g.scene.multi, "opponentArea", 0))); }
+			g.Until(() => g.scene.multi.mainMode == "Waiting");
+			g.Do("back", "wait 3");
+			Assert.Equal("WinnerOpponent", g.scene.multi.mainMode);
 			Assert.Equal("You lost!", g.scene.lobby.mainMessage);
 		}
 	}

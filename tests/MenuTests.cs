@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +20,7 @@ public class MenuTests
 	[Fact]
 	public void StartSignsInWithTheStoredAccountOrAsksToSignIn()
 	{
+		string ann;
 		using (new Service())
 		{
 			Game fresh = new Game(speed: 5);
@@ -24,10 +28,21 @@ public class MenuTests
 			Assert.True(fresh.scene.start.introObject.activeSelf);
 			fresh.ToMenu();
 			fresh.WaitFor("Please Sign In!");
-			Game again = new Game(Registered("ann").prefs, 5);
+			ann = Registered("ann").prefs;
+			Game again = new Game(ann, 5);
 			again.ToMenu();
 			again.WaitFor("Hi ann");
 		}
+		// A service that takes the connection and does not answer: after ten seconds the menu asks
+		// to sign in.
+		TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+		silent.Start();
+		Environment.SetEnvironmentVariable("PLAYERIO_SERVER", "127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
+		Game waiting = new Game(ann);
+		waiting.ToMenu();
+		waiting.Do("press aButtonTopPlayers");
+		Assert.True(waiting.Shows("aButtonSignIn") && waiting.Shows("Please sign in first!"));
+		silent.Stop();
 	}
 
 	[Fact]

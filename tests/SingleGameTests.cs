@@ -78,6 +78,28 @@ public class SingleGameTests
 		Assert.Contains(end, new[] { "You are the WINNER!", "You lost!" });
 		g.Do("press aButtonNewGame");
 		Assert.Equal("ChooseOpponent", g.scene.start.mainMode);
+		// The back key as the camera turns to the computer's shot: the question waits for an answer.
+		g.Do("press aTrainingImage");
+		g.WaitFor("aButtonRandom");
+		g.Do("press aButtonStart");
+		SingleScript s = g.scene.single;
+		int[,] area = Game.Get<int[,]>(s, "opponentArea");
+		while (s.mainMode != "CameraInGameAnimation" || s.nextMode != "FireOpponent")
+		{
+			g.Until(() => s.mainMode == "FirePlayer" || (s.mainMode == "CameraInGameAnimation" && s.nextMode == "FireOpponent"));
+			int[] water = Enumerable.Range(0, 100).Select(i => new[] { i / 10, i % 10 }).First(c => area[c[0], c[1]] == 0 && !g.Marked("OpponentAfter", c[0], c[1]));
+			if (s.mainMode == "FirePlayer") { g.Do("tap Place" + water[0] + "_" + water[1]); }
+			Assert.True(g.world.time < 3000, s.mainMode);
+		}
+		g.Do("back", "wait 3");
+		Assert.Equal("BackToOptions", s.mainMode);
+		g.Do("press aButtonYes");
+		Assert.Equal("MainMenu", g.scene.start.mainMode);
+		// The back key in the countdown, and leaving: the game does not start behind the menu.
+		g.Do("press aButtonSingleGame", "press aTrainingImage");
+		g.WaitFor("aButtonRandom");
+		g.Do("press aButtonStart", "back", "press aButtonYes", "wait 4");
+		Assert.Equal("Menu", s.mainMode);
 	}
 
 	[Fact]

@@ -210,13 +210,15 @@ namespace PlayerIOClient
 
 		public void Save() { Save(null); }
 
+		public void Save(Callback successCallback) { Save(successCallback, null); }
+
 		/// <summary>Writes the properties set since the object was loaded; an object of no table has nothing to write to.</summary>
-		public void Save(Callback successCallback)
+		public void Save(Callback successCallback, Callback<PlayerIOError> errorCallback)
 		{
 			if (table == null) { return; }
 			Dictionary<string, object> set = changed.ToDictionary(p => p, p => properties[p]);
 			changed.Clear();
-			PlayerIO.Call(new JsonObject { ["op"] = "save", ["table"] = table, ["key"] = key, ["object"] = Wire.EncodeAll(set) }, r => { if (successCallback != null) { successCallback(); } }, e => { });
+			PlayerIO.Call(new JsonObject { ["op"] = "save", ["table"] = table, ["key"] = key, ["object"] = Wire.EncodeAll(set) }, r => { if (successCallback != null) { successCallback(); } }, e => { if (errorCallback != null) { errorCallback(new PlayerIOError(e)); } });
 		}
 	}
 

@@ -103,7 +103,7 @@ namespace UnityEngine
 			foreach (Transform child in t.children.ToList()) { foreach (Transform d in Below(child)) { yield return d; } }
 		}
 
-		/// <summary>One frame of game time: start, posted callbacks, FixedUpdate, coroutines, OnGUI, destroys.</summary>
+		/// <summary>One frame of game time: start, posted callbacks, FixedUpdate (one tick a frame), Update, coroutines, OnGUI, destroys.</summary>
 		public void Step()
 		{
 			Current = this;
@@ -116,6 +116,7 @@ namespace UnityEngine
 			Action callback;
 			while (!quit && context.queue.TryDequeue(out callback)) { callback(); }
 			foreach (MonoBehaviour b in behaviours) { if (!quit && b.gameObject.activeInHierarchy) { Call(b, "FixedUpdate"); } }
+			foreach (MonoBehaviour b in behaviours) { if (!quit && b.gameObject.activeInHierarchy) { Call(b, "Update"); } }
 			foreach (Coroutine c in coroutines.Where(c => c.resumeAt <= time).ToList())
 			{
 				if (!c.Advance(time)) { coroutines.Remove(c); }
