@@ -87,8 +87,11 @@ public class SingleGameTests
 		while (s.mainMode != "CameraInGameAnimation" || s.nextMode != "FireOpponent")
 		{
 			g.Until(() => s.mainMode == "FirePlayer" || (s.mainMode == "CameraInGameAnimation" && s.nextMode == "FireOpponent"));
-			int[] water = Enumerable.Range(0, 100).Select(i => new[] { i / 10, i % 10 }).First(c => area[c[0], c[1]] == 0 && !g.Marked("OpponentAfter", c[0], c[1]));
-			if (s.mainMode == "FirePlayer") { g.Do("tap Place" + water[0] + "_" + water[1]); }
+			if (s.mainMode == "FirePlayer")
+			{
+				int[] water = Enumerable.Range(0, 100).Select(i => new[] { i / 10, i % 10 }).First(c => area[c[0], c[1]] == 0 && !g.Marked("OpponentAfter", c[0], c[1]));
+				g.Do("tap Place" + water[0] + "_" + water[1]);
+			}
 			Assert.True(g.world.time < 3000, s.mainMode);
 		}
 		g.Do("back", "wait 3");

@@ -210,10 +210,8 @@ namespace PlayerIOClient
 
 		public void Save() { Save(null); }
 
-		public void Save(Callback successCallback) { Save(successCallback, null); }
-
 		/// <summary>Writes the properties set since the object was loaded; an object of no table has nothing to write to.</summary>
-		public void Save(Callback successCallback, Callback<PlayerIOError> errorCallback)
+		public void Save(Callback successCallback, Callback<PlayerIOError> errorCallback = null)
 		{
 			if (table == null) { return; }
 			Dictionary<string, object> set = changed.ToDictionary(p => p, p => properties[p]);
