@@ -149,10 +149,10 @@ private void ListLobbyRooms() {
 private void InternetError(){
 	mainMode = "Moment";
 	mainMessage = "Internet error!";
-	StartCoroutine(Wait1());
+	StartCoroutine(InternetErrorWaiting());
 }
 
-IEnumerator Wait1() {
+IEnumerator InternetErrorWaiting() {
 
 	yield return new WaitForSeconds(1f);
 			
@@ -1219,11 +1219,11 @@ public void SendWinner() {
 	}
 }
 // ########################################################################
-public void SendRating(int winner1, string name1, int rating1, int loser1, string name2, int rating2){ 
+public void SendRating(int winner, string winnerName, int winnerRating, int loser, string loserName, int loserRating){ 
 	if (opponentId <= 44) {
-		lobbyConnection.Send("Rating", winner1, matchPassword, name1, rating1, loser1, name2, rating2);
+		lobbyConnection.Send("Rating", winner, matchPassword, winnerName, winnerRating, loser, loserName, loserRating);
 	} else {
-		lobbyConnection.Send("AIRating", winner1, matchPassword, name1, rating1, loser1, name2, rating2);
+		lobbyConnection.Send("AIRating", winner, matchPassword, winnerName, winnerRating, loser, loserName, loserRating);
 	}
 }
 // ########################################################################
@@ -1254,7 +1254,7 @@ public void OpponentMove() {
 }
 
 // ########################################################################
-public void GetAnswerWait10s() {
+public void GetAnswerWait6s() {
 	answerTimer = 0;
 	StartCoroutine(WaitAnswer6s());
 }

@@ -1015,13 +1015,13 @@ public class MultiScript : MonoBehaviour {
 			// Integer rating change for the winner, subtracted from the loser. A stronger or equal
 			// winner gains 2 plus the gap/100. Example: 1200 over 1000 gains 4. An underdog gains
 			// 5 plus the gap/20. Example: 1000 over 1200 gains 15.
-			int newWinnerRating = 2+((mainLobbyScript.lobbyRatings[mainLobbyScript.ownId]-mainLobbyScript.opponentRating)/100);
+			int ratingChange = 2+((mainLobbyScript.lobbyRatings[mainLobbyScript.ownId]-mainLobbyScript.opponentRating)/100);
 			if (mainLobbyScript.lobbyRatings[mainLobbyScript.ownId] < mainLobbyScript.opponentRating) {
 			
-				newWinnerRating = 5+((mainLobbyScript.opponentRating-mainLobbyScript.lobbyRatings[mainLobbyScript.ownId])/20);
+				ratingChange = 5+((mainLobbyScript.opponentRating-mainLobbyScript.lobbyRatings[mainLobbyScript.ownId])/20);
 			}
 			
-			mainLobbyScript.SendRating (mainLobbyScript.ownId, mainLobbyScript.lobbyPlayers[mainLobbyScript.ownId], mainLobbyScript.lobbyRatings[mainLobbyScript.ownId]+newWinnerRating, mainLobbyScript.opponentId, mainLobbyScript.opponentName, mainLobbyScript.opponentRating-newWinnerRating);
+			mainLobbyScript.SendRating (mainLobbyScript.ownId, mainLobbyScript.lobbyPlayers[mainLobbyScript.ownId], mainLobbyScript.lobbyRatings[mainLobbyScript.ownId]+ratingChange, mainLobbyScript.opponentId, mainLobbyScript.opponentName, mainLobbyScript.opponentRating-ratingChange);
 		}
 		
 		
@@ -1122,14 +1122,14 @@ public class MultiScript : MonoBehaviour {
 			}
 			
 			// Same formula as in PlayerIsWinner, with the opponent as the winner.
-			int newLooserRating = 2+((mainLobbyScript.opponentRating-mainLobbyScript.lobbyRatings[mainLobbyScript.ownId])/100);
+			int ratingChange = 2+((mainLobbyScript.opponentRating-mainLobbyScript.lobbyRatings[mainLobbyScript.ownId])/100);
 			if (mainLobbyScript.opponentRating < mainLobbyScript.lobbyRatings[mainLobbyScript.ownId]) {
 			
-				newLooserRating = 5+((mainLobbyScript.lobbyRatings[mainLobbyScript.ownId]-mainLobbyScript.opponentRating)/20);
+				ratingChange = 5+((mainLobbyScript.lobbyRatings[mainLobbyScript.ownId]-mainLobbyScript.opponentRating)/20);
 			}
 			if (mainLobbyScript.opponentId > 44) {
 			
-				mainLobbyScript.SendRating (mainLobbyScript.opponentId, mainLobbyScript.opponentName, mainLobbyScript.opponentRating+newLooserRating, mainLobbyScript.ownId, mainLobbyScript.lobbyPlayers[mainLobbyScript.ownId], mainLobbyScript.lobbyRatings[mainLobbyScript.ownId]-newLooserRating);
+				mainLobbyScript.SendRating (mainLobbyScript.opponentId, mainLobbyScript.opponentName, mainLobbyScript.opponentRating+ratingChange, mainLobbyScript.ownId, mainLobbyScript.lobbyPlayers[mainLobbyScript.ownId], mainLobbyScript.lobbyRatings[mainLobbyScript.ownId]-ratingChange);
 			}
 		}
   
@@ -1392,7 +1392,7 @@ public class MultiScript : MonoBehaviour {
             else {
             
               mainMode = "GetAnswer";
-              mainLobbyScript.GetAnswerWait10s();
+              mainLobbyScript.GetAnswerWait6s();
             }
           }
         }

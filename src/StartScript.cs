@@ -338,7 +338,7 @@ public class StartScript : MonoBehaviour
 		{
 			playerClient.Logout();
 		}
-		StartCoroutine(Wait1());
+		StartCoroutine(WaitSignIn());
 	}
 
 	void PlayerIORecover()
@@ -469,10 +469,10 @@ public class StartScript : MonoBehaviour
 		mainMode = "Moment";
 		mainMessage = "Internet error!";
 		userId = "0";
-		StartCoroutine(Wait1());
+		StartCoroutine(WaitSignIn());
 	}
 
-	System.Collections.IEnumerator Wait1()
+	System.Collections.IEnumerator WaitSignIn()
 	{
 		yield return new WaitForSeconds(2f);
 		mainMode = "SignIn";
