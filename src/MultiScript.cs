@@ -599,7 +599,7 @@ public class MultiScript : MonoBehaviour {
     if (editId >= 0 && editId <= 9) {
       
       int id = editId;
-      int fix;
+      int newRot;
       int ship = ownShipsModel[id];
       // Rotation and anchor are read back from the transform. The angle divided by 90 gives the
       // rotation step. Position minus 0.5, truncated, gives the cell. Example: x 3.5 becomes 3.
@@ -617,19 +617,19 @@ public class MultiScript : MonoBehaviour {
       // below.
       EmptyPlace(id, posX, posZ, rot);
 
-      fix = ((int)(ownShips[ownShipsModel[id]].transform.localEulerAngles.y / 90f))-1;
+      newRot = ((int)(ownShips[ownShipsModel[id]].transform.localEulerAngles.y / 90f))-1;
 
-      for (;fix<0;fix=fix+4);
-      for (;fix>=4;fix=fix-4);
+      for (;newRot<0;newRot=newRot+4);
+      for (;newRot>=4;newRot=newRot-4);
 
-      possibleMove[0] = IsPosibblePlace(id, posX, posZ, fix);
+      possibleMove[0] = IsPosibblePlace(id, posX, posZ, newRot);
 
-      fix = ((int)(ownShips[ownShipsModel[id]].transform.localEulerAngles.y / 90f))+1;
+      newRot = ((int)(ownShips[ownShipsModel[id]].transform.localEulerAngles.y / 90f))+1;
 
-      for (;fix<0;fix=fix+4);
-      for (;fix>=4;fix=fix-4);
+      for (;newRot<0;newRot=newRot+4);
+      for (;newRot>=4;newRot=newRot-4);
 
-      possibleMove[1] = IsPosibblePlace(id, posX, posZ, fix);
+      possibleMove[1] = IsPosibblePlace(id, posX, posZ, newRot);
 
       if (posX > 0) {
       
@@ -2089,7 +2089,7 @@ public class MultiScript : MonoBehaviour {
           
           GUI.DrawTexture(new Rect(mainStartScript.margineX+mainStartScript.fieldWidth*0, mainStartScript.margineY, mainStartScript.fieldWidth*14, mainStartScript.fieldHeight*2), aButtonEmpty);
 
-          int ifix;
+          int newRot;
 
           if (possibleMove[0]) {
           
@@ -2104,20 +2104,20 @@ public class MultiScript : MonoBehaviour {
                 
                   // The new rotation is taken from target's angle. target is the picked ship,
                   // updated after each transform.
-                  ifix = ((int)(target.transform.localEulerAngles.y / 90f))-1;
+                  newRot = ((int)(target.transform.localEulerAngles.y / 90f))-1;
 			
-					        for (;ifix<0;ifix=ifix+4);
-					        for (;ifix>=4;ifix=ifix-4);
+					        for (;newRot<0;newRot=newRot+4);
+					        for (;newRot>=4;newRot=newRot-4);
                 
                   // Cells are lifted before the test and re-marked by ShowOwnShip, whether or not
                   // the move is accepted.
                   EmptyPlace(editId, posX, posZ, rot);
 
-                  IzaberiMene = IsPosibblePlace(editId, posX, posZ, ifix);
+                  IzaberiMene = IsPosibblePlace(editId, posX, posZ, newRot);
 
                   if (IzaberiMene) {
 
-                    rot = ifix;
+                    rot = newRot;
                   }
 
                   ShowOwnShip(editId, posX, posZ, rot);
@@ -2139,18 +2139,18 @@ public class MultiScript : MonoBehaviour {
                 
                   mainMode = "Moment";
                 
-                  ifix = ((int)(target.transform.localEulerAngles.y / 90f))+1;
+                  newRot = ((int)(target.transform.localEulerAngles.y / 90f))+1;
 			
-					        for (;ifix<0;ifix=ifix+4);
-					        for (;ifix>=4;ifix=ifix-4);
+					        for (;newRot<0;newRot=newRot+4);
+					        for (;newRot>=4;newRot=newRot-4);
                 
                   EmptyPlace(editId, posX, posZ, rot);
                   
-                  IzaberiMene = IsPosibblePlace(editId, posX, posZ, ifix);
+                  IzaberiMene = IsPosibblePlace(editId, posX, posZ, newRot);
 
                   if (IzaberiMene) {
 
-                    rot = ifix;
+                    rot = newRot;
                   }
 
                   ShowOwnShip(editId, posX, posZ, rot);

@@ -90,7 +90,7 @@ public class SingleScript : MonoBehaviour {
     /// </summary>
     int[,] ownShipsStatus = new int[10,5];
     int[,] opponentShipsStatus = new int[10,9];
-    int nowId;
+    int firstId;
     int moveId;
     int startId = 3;
 
@@ -534,7 +534,7 @@ public class SingleScript : MonoBehaviour {
         if (editId >= 0 && editId <= 9) {
             int shipId = editId;
             // get data from ship
-            int index;
+            int newRot;
             int type = ownShipsModel[shipId];
             // Euler y comes back in 0..360, so y/90 is 0..3 for whole quarter turns. The wraps
             // keep 360 from giving 4.
@@ -546,15 +546,15 @@ public class SingleScript : MonoBehaviour {
             int shipZ = (int)(ownShips[type].transform.localPosition.z-0.5f);
             EmptyPlace(shipId,shipX,shipZ,rot);
             // 1: rotLeft
-            index = (int)(ownShips[ownShipsModel [shipId]].transform.localEulerAngles.y/90f) - 1;
-            while(index<0){index+=4;}
-            while(index>=4){index-=4;}
-            possibleMove[0] = IsPosibblePlace(shipId,shipX,shipZ,index);
+            newRot = (int)(ownShips[ownShipsModel [shipId]].transform.localEulerAngles.y/90f) - 1;
+            while(newRot<0){newRot+=4;}
+            while(newRot>=4){newRot-=4;}
+            possibleMove[0] = IsPosibblePlace(shipId,shipX,shipZ,newRot);
             // 2: rotRight
-            index = (int)(ownShips[ownShipsModel [shipId]].transform.localEulerAngles.y/90f) + 1;
-            while(index<0){index+=4;}
-            while(index>=4){index-=4;}            
-            possibleMove[1] = IsPosibblePlace(shipId,shipX,shipZ,index);
+            newRot = (int)(ownShips[ownShipsModel [shipId]].transform.localEulerAngles.y/90f) + 1;
+            while(newRot<0){newRot+=4;}
+            while(newRot>=4){newRot-=4;}            
+            possibleMove[1] = IsPosibblePlace(shipId,shipX,shipZ,newRot);
             // 3: shipLeft
             if(shipX>0){
                 possibleMove[2] = IsPosibblePlace(shipId,shipX-1,shipZ,rot);
@@ -1482,12 +1482,12 @@ public class SingleScript : MonoBehaviour {
                                 // The candidate rotation comes from target, the object picked by
                                 // raycast. The applied rotation falls back to the current one if
                                 // the candidate is not legal.
-                                int index = (int)(target.transform.localEulerAngles.y/90f)-1;
-                                while(index<0){index+=4;}
-                                while (index >=4){index-=4;}
+                                int newRot = (int)(target.transform.localEulerAngles.y/90f)-1;
+                                while(newRot<0){newRot+=4;}
+                                while (newRot >=4){newRot-=4;}
                                 EmptyPlace(editId,shipX,shipZ,rot);
-                                okPos = IsPosibblePlace(editId,shipX,shipZ,index);                        
-                                if(okPos){rot=index;}
+                                okPos = IsPosibblePlace(editId,shipX,shipZ,newRot);                        
+                                if(okPos){rot=newRot;}
                                 ShowOwnShip(editId,shipX,shipZ,rot);
                                 FindPossibleMove();
                                 mainMode = "EditOk";
@@ -1500,12 +1500,12 @@ public class SingleScript : MonoBehaviour {
                         if(e.isMouse && e.type == EventType.MouseDown){
                             if (e.mousePosition.x > mainStartScript.margineX + mainStartScript.fieldWidth*2 && e.mousePosition.x < mainStartScript.margineX + mainStartScript.fieldWidth*4 && e.mousePosition.y > mainStartScript.margineY && e.mousePosition.y < mainStartScript.margineY + mainStartScript.fieldHeight*2) {
                                 mainMode = "Moment";
-                                int index = (int)(target.transform.localEulerAngles.y/90f)+1;
-                                while(index<0){index+=4;}
-                                while (index >=4){index-=4;}
+                                int newRot = (int)(target.transform.localEulerAngles.y/90f)+1;
+                                while(newRot<0){newRot+=4;}
+                                while (newRot >=4){newRot-=4;}
                                 EmptyPlace(editId,shipX,shipZ,rot);
-                                okPos = IsPosibblePlace(editId,shipX,shipZ,index);                        
-                                if(okPos){rot=index;}
+                                okPos = IsPosibblePlace(editId,shipX,shipZ,newRot);                        
+                                if(okPos){rot=newRot;}
                                 ShowOwnShip(editId,shipX,shipZ,rot);
                                 FindPossibleMove();
                                 mainMode = "EditOk";
@@ -2002,10 +2002,10 @@ public class SingleScript : MonoBehaviour {
             Odbrojavanje();
         } else {
             //decide who is first
-            nowId = UnityEngine.Random.Range(0,2);
+            firstId = UnityEngine.Random.Range(0,2);
             moveId = 0;
             isStarted = "Yes";
-            if(nowId==0){
+            if(firstId==0){
                 mainMode = "Player";
             } else {
                 mainMode = "Opponent";
