@@ -284,7 +284,7 @@ public class MultiScript : MonoBehaviour {
   	// returns.
   	ownPlaces.transform.localPosition = new Vector3(25,0.01f,0);
   	
-    mainStartScript.mainCamera.fieldOfView = 1f*mainStartScript.fieldOfView;
+    mainStartScript.mainCamera.fieldOfView = mainStartScript.fieldOfView;
     
   	ownPlaces.transform.localPosition = new Vector3(25,-0.51f,0);
     
@@ -573,7 +573,7 @@ public class MultiScript : MonoBehaviour {
   /// </summary>
   void ShowOwnShip(int shipId, int posX, int posZ, int rot) {
   
-    ownShips[ownShipsModel[shipId]].transform.localPosition = new Vector3(1f*posX+0.5f, 0, 1f*posZ+0.5f);
+    ownShips[ownShipsModel[shipId]].transform.localPosition = new Vector3(posX+0.5f, 0, posZ+0.5f);
     ownShips[ownShipsModel[shipId]].transform.localEulerAngles = new Vector3(0, 90f*rot, 0);
     
     for (int i=0;i<4;i++) {
@@ -910,7 +910,7 @@ public class MultiScript : MonoBehaviour {
   /// </summary>
   void ShowOpponentShip(int shipId, int posX, int posZ, int rot) {
   
-    opponentShips[opponentShipsModel[shipId]].transform.localPosition = new Vector3(1f*posX+0.5f, 0, 1f*posZ+0.5f);
+    opponentShips[opponentShipsModel[shipId]].transform.localPosition = new Vector3(posX+0.5f, 0, posZ+0.5f);
     opponentShips[opponentShipsModel[shipId]].transform.localEulerAngles = new Vector3(0, 90f*rot, 0);
     
     if (posX >= 0 && posZ >= 0) {
@@ -1237,11 +1237,11 @@ public class MultiScript : MonoBehaviour {
           
             // Bomb arc over 100 ticks. X moves from +30.5 to +0.5 past placeX at 0.3 per tick.
             // Height is 0.5*sqrt(50-|50-t|): 0 at t=0 and t=100, peaking near 3.54 at t=50.
-            bomb.transform.position = opponentAreaObject.transform.position + new Vector3(-0.3f*fireAnimationId + 30.5f + 1f*placeX, 0.5f*Mathf.Sqrt(50f - Mathf.Abs(50f-1f*fireAnimationId)), 1f*placeZ + 0.5f);
+            bomb.transform.position = opponentAreaObject.transform.position + new Vector3(-0.3f*fireAnimationId + 30.5f + placeX, 0.5f*Mathf.Sqrt(50f - Mathf.Abs(50f-fireAnimationId)), placeZ + 0.5f);
           }
           else {
           
-            bomb.transform.position = opponentAreaObject.transform.position + new Vector3(1f*placeX + 0.5f, 0f, 1f*placeZ + 0.5f);
+            bomb.transform.position = opponentAreaObject.transform.position + new Vector3(placeX + 0.5f, 0f, placeZ + 0.5f);
             
             opponentAfterFields[placeX, placeZ].SetActive(true);
 
@@ -1486,9 +1486,9 @@ public class MultiScript : MonoBehaviour {
                       }
                     }
                     
-                    opponentShips[mainLobbyScript.answerShipIdPlus].transform.localPosition = new Vector3(1f*mainLobbyScript.answerShipX + 0.5f, 0, 1f*mainLobbyScript.answerShipZ + 0.5f);
+                    opponentShips[mainLobbyScript.answerShipIdPlus].transform.localPosition = new Vector3(mainLobbyScript.answerShipX + 0.5f, 0, mainLobbyScript.answerShipZ + 0.5f);
                     // The reply carries the rotation in degrees, not in 90-degree steps.
-                    opponentShips[mainLobbyScript.answerShipIdPlus].transform.localEulerAngles = new Vector3(0, 1*mainLobbyScript.answerShipRotation, 0);
+                    opponentShips[mainLobbyScript.answerShipIdPlus].transform.localEulerAngles = new Vector3(0, mainLobbyScript.answerShipRotation, 0);
                     
                 }
                 
@@ -1564,11 +1564,11 @@ public class MultiScript : MonoBehaviour {
           if (fireAnimationId < 100) {
           
             // Mirror of the player's arc: X runs from -29.5 to +0.5 past placeX on the own area.
-            bomb.transform.position = ownAreaObject.transform.position + new Vector3(0.3f*fireAnimationId - 29.5f + 1f*placeX, 0.5f*Mathf.Sqrt(50f - Mathf.Abs(50f-1f*fireAnimationId)), 1f*placeZ + 0.5f);
+            bomb.transform.position = ownAreaObject.transform.position + new Vector3(0.3f*fireAnimationId - 29.5f + placeX, 0.5f*Mathf.Sqrt(50f - Mathf.Abs(50f-fireAnimationId)), placeZ + 0.5f);
           }
           else {
           
-            bomb.transform.position = ownAreaObject.transform.position + new Vector3(1f*placeX + 0.5f, 0f, 1f*placeZ + 0.5f);
+            bomb.transform.position = ownAreaObject.transform.position + new Vector3(placeX + 0.5f, 0f, placeZ + 0.5f);
 
             // Reply fields are reset before the shot is resolved, so a miss is sent as zeros.
             mainLobbyScript.answerX = placeX;

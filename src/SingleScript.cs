@@ -324,9 +324,7 @@ public class SingleScript : MonoBehaviour {
         }
         //display empty areas
         ownPlaces.transform.localPosition = new Vector3(25,0.01f,0);
-        // The fieldOfView setting is an int in StartScript, and multiplying by 1f turns it into
-        // the float the camera needs.
-        mainStartScript.mainCamera.fieldOfView = 1f*mainStartScript.fieldOfView;
+        mainStartScript.mainCamera.fieldOfView = mainStartScript.fieldOfView;
         ownPlaces.transform.localPosition = new Vector3(25,-0.51f,0);
         //set camera
         switch(mainStartScript.cameraPos){
@@ -513,7 +511,7 @@ public class SingleScript : MonoBehaviour {
     /// old cells, so call EmptyPlace first when moving a ship.
     /// </summary>
     void ShowOwnShip(int shipId, int posX, int posZ, int rot) {
-        ownShips[ownShipsModel [shipId]].transform.localPosition = new Vector3(posX*1+0.5f, 0f,posZ*1+0.5f);
+        ownShips[ownShipsModel [shipId]].transform.localPosition = new Vector3(posX+0.5f, 0f,posZ+0.5f);
         ownShips[ownShipsModel [shipId]].transform.localEulerAngles = new Vector3(0, rot * 90, 0);
         for (int i = 0; i < 4; i++) {
             if (rasporedBrodaX [ownShipsModel [shipId], rot * 4 + i] != -99 && rasporedBrodaZ [ownShipsModel [shipId], rot * 4 + i] != -99) {
@@ -722,7 +720,7 @@ public class SingleScript : MonoBehaviour {
     }
 
     void ShowOpponentShip(int shipId, int posX, int posZ, int rot) {
-        opponentShips[opponentShipsModel [shipId]].transform.localPosition = new Vector3(posX*1+0.5f, 0f,posZ*1+0.5f);
+        opponentShips[opponentShipsModel [shipId]].transform.localPosition = new Vector3(posX+0.5f, 0f,posZ+0.5f);
         opponentShips[opponentShipsModel [shipId]].transform.localEulerAngles = new Vector3(0, rot * 90, 0);
         // Board cells are marked only for a non-negative anchor.
         if (posX >= 0 && posZ >= 0) {
@@ -799,7 +797,7 @@ public class SingleScript : MonoBehaviour {
                                     // The 3-letter prefixes name the ship mesh parts that can be
                                     // hit. The loop then climbs the hierarchy to the root tagged
                                     // "Player" to find the ship object.
-                                    if(objectName == "Mov" || objectName == "Shi" || objectName == "Shi" || objectName == "Hau" || objectName == "Top" || objectName == "Vrh" || objectName == "Kab"){
+                                    if(objectName == "Mov" || objectName == "Shi" || objectName == "Hau" || objectName == "Top" || objectName == "Vrh" || objectName == "Kab"){
                                         target = hit.collider.gameObject.transform.parent.gameObject;
                                         while(target.tag!="Player"){
                                             target = target.transform.parent.gameObject;
@@ -843,9 +841,9 @@ public class SingleScript : MonoBehaviour {
                         // Bomb flies for 100 ticks. x goes from 30.5 to about 0.8 past the target.
                         // Height 0.5*sqrt(50-|50-t|) peaks at about 3.5 at t=50 and is 0 at both
                         // ends.
-                        bomb.transform.position = opponentAreaObject.transform.position + new Vector3(-0.3f*fireAnimationId+30.5f+1*placeX,0.5f*Mathf.Sqrt(50-Mathf.Abs(50-1f*fireAnimationId)),1*placeZ+0.5f);
+                        bomb.transform.position = opponentAreaObject.transform.position + new Vector3(-0.3f*fireAnimationId+30.5f+placeX,0.5f*Mathf.Sqrt(50-Mathf.Abs(50-fireAnimationId)),placeZ+0.5f);
                     }else{                        
-                        bomb.transform.position = opponentAreaObject.transform.position + new Vector3(1f*placeX+0.5f,0,1f*placeZ+0.5f);
+                        bomb.transform.position = opponentAreaObject.transform.position + new Vector3(placeX+0.5f,0,placeZ+0.5f);
                         opponentAfterFields[placeX,placeZ].SetActive(true);
                         if(opponentArea[placeX,placeZ]==0){
                             effectId = UnityEngine.Random.Range(0,6);
@@ -875,7 +873,7 @@ public class SingleScript : MonoBehaviour {
                                 // then treats as free to mark.
                                 opponentArea[placeX,placeZ]--;                                
                                 
-                                Transform inj = (Transform)Instantiate(effectObj[21],bomb.transform.position,Quaternion.identity); // explosion
+                                Transform inj = Instantiate(effectObj[21],bomb.transform.position,Quaternion.identity); // explosion
                                 inj.parent = newInstantiate;
                                 // The name links this marker to the ship, so it can be replaced by
                                 // lasting fire once the ship sinks.
@@ -906,7 +904,7 @@ public class SingleScript : MonoBehaviour {
                                     opponentShips[opponentShipsModel[injuredId]].SetActive(true);                                    
                                     foreach(Transform child in newInstantiate){
                                         if(child.gameObject.name=="InjOpp"+injuredId){
-                                            Transform destroyed = (Transform)Instantiate(effectObj[22],child.transform.position,Quaternion.identity); // fire
+                                            Transform destroyed = Instantiate(effectObj[22],child.transform.position,Quaternion.identity); // fire
                                             destroyed.parent = newInstantiate;
                                             Destroy(child.gameObject);
                                         }
@@ -938,7 +936,7 @@ public class SingleScript : MonoBehaviour {
                             }
                         }
                         // For a miss, effectId is 0..5, so the splash uses the miss range.
-                        nowEffectObj = (Transform)Instantiate(effectObj[effectId],bomb.transform.position,Quaternion.identity);
+                        nowEffectObj = Instantiate(effectObj[effectId],bomb.transform.position,Quaternion.identity);
                         nowEffectObj.parent = newInstantiate;
                         fireAnimationId=0;
                         mainMode = "Explosion";
@@ -971,9 +969,9 @@ public class SingleScript : MonoBehaviour {
                     if(fireAnimationId<100){                   
                         // Mirror of the player's bomb arc, flying in +X from 29.5 to the left of
                         // the target.
-                        bomb.transform.position = ownAreaObject.transform.position + new Vector3(0.3f*fireAnimationId-29.5f+1*placeX,0.5f*Mathf.Sqrt(50-Mathf.Abs(50-1f*fireAnimationId)),1*placeZ+0.5f);
+                        bomb.transform.position = ownAreaObject.transform.position + new Vector3(0.3f*fireAnimationId-29.5f+placeX,0.5f*Mathf.Sqrt(50-Mathf.Abs(50-fireAnimationId)),placeZ+0.5f);
                     }else{                        
-                        bomb.transform.position = ownAreaObject.transform.position + new Vector3(1f*placeX+0.5f,0,1f*placeZ+0.5f);
+                        bomb.transform.position = ownAreaObject.transform.position + new Vector3(placeX+0.5f,0,placeZ+0.5f);
                         if(ownArea[placeX,placeZ]==0){
                             effectId = UnityEngine.Random.Range(0,6);
                             // 7 tells the opponent this cell is already used.
@@ -1002,7 +1000,7 @@ public class SingleScript : MonoBehaviour {
                                 // become 8 so SmartOpponent aims there next.
                                 currentArrea[placeX,placeZ] = 9;
                                 
-                                Transform inj = (Transform)Instantiate(effectObj[21],bomb.transform.position,Quaternion.identity); // explosion
+                                Transform inj = Instantiate(effectObj[21],bomb.transform.position,Quaternion.identity); // explosion
                                 inj.parent = newInstantiate;
                                 inj.name = "InjOwn"+injuredId;
                                 if(placeX<9 && currentArrea[placeX+1,placeZ]==0){
@@ -1044,7 +1042,7 @@ public class SingleScript : MonoBehaviour {
                                     ownShips[ownShipsModel[injuredId]].SetActive(true);
                                     foreach(Transform child in newInstantiate){
                                         if(child.gameObject.name=="InjOwn"+injuredId){
-                                            Transform destroyed = (Transform)Instantiate(effectObj[22],child.transform.position,Quaternion.identity); // fire
+                                            Transform destroyed = Instantiate(effectObj[22],child.transform.position,Quaternion.identity); // fire
                                             destroyed.parent = newInstantiate;
                                             Destroy(child.gameObject);
                                         }
@@ -1125,7 +1123,7 @@ public class SingleScript : MonoBehaviour {
                                 effectId = UnityEngine.Random.Range(0,6);
                             }
                         }
-                        nowEffectObj = (Transform)Instantiate(effectObj[effectId],bomb.transform.position,Quaternion.identity);
+                        nowEffectObj = Instantiate(effectObj[effectId],bomb.transform.position,Quaternion.identity);
                         nowEffectObj.parent = newInstantiate;
                         fireAnimationId=0;
                         mainMode = "OpponentExplosion";

@@ -1657,7 +1657,7 @@ public class StartScript : MonoBehaviour
 		}
 		else
 		{
-			thisObject.transform.position = new Vector3(point.x, point.y, point.z);
+			thisObject.transform.position = point;
 		}
 
 		Renderer meshRenderer = null;
@@ -1684,7 +1684,7 @@ public class StartScript : MonoBehaviour
 			}
 			else
 			{
-				thisObject.transform.localScale = new Vector3(thisScale.x, thisScale.y, thisScale.z);
+				thisObject.transform.localScale = thisScale;
 			}
 		}
 	}
