@@ -1463,10 +1463,10 @@ public class SingleScript : MonoBehaviour {
                 if(editId>=0 && editId<=9){
                     e = Event.current;   
                     
-                    int shipId = ownShipsModel[editId];
-                    int shipX = (int)(ownShips[shipId].transform.localPosition.x-0.5f);
-                    int shipZ = (int)(ownShips[shipId].transform.localPosition.z-0.5f);
-                    int rot = (int)(ownShips[shipId].transform.localEulerAngles.y/90f);
+                    int ship = ownShipsModel[editId];
+                    int shipX = (int)(ownShips[ship].transform.localPosition.x-0.5f);
+                    int shipZ = (int)(ownShips[ship].transform.localPosition.z-0.5f);
+                    int rot = (int)(ownShips[ship].transform.localEulerAngles.y/90f);
                     while(rot<0){rot+=4;}
                     while(rot>=4){rot-=4;}
                     
@@ -1588,15 +1588,15 @@ public class SingleScript : MonoBehaviour {
                                 EmptyPlace(editId,shipX,shipZ,rot);
                                 // The old model is parked off-board before the model index may
                                 // change to a different object.
-                                ownShips[shipId].transform.localPosition = new Vector3(0,1000,0);
+                                ownShips[ship].transform.localPosition = new Vector3(0,1000,0);
                                                                 
-                                if (shipId == 10 || shipId == 11) {
+                                if (ship == 10 || ship == 11) {
                                     ownShipsModel[editId]=ownShipsModel[editId]-3;
-                                } else if (shipId == 7 || shipId == 8) {
+                                } else if (ship == 7 || ship == 8) {
                                     ownShipsModel[editId]=ownShipsModel[editId]+3;
-                                } else if(shipId==9){
+                                } else if(ship==9){
                                     ownShipsModel[editId]=12;
-                                } else if(shipId>11){
+                                } else if(ship>11){
                                     ownShipsModel[editId]=ownShipsModel[editId]+1;
                                      if (ownShipsModel[editId]==16){
                                          ownShipsModel[editId]=9; 
@@ -1606,7 +1606,7 @@ public class SingleScript : MonoBehaviour {
                                 if(okPos==false){
                                     // Reverts to the original model when the new shape does not
                                     // fit.
-                                    ownShipsModel[editId]=shipId;
+                                    ownShipsModel[editId]=ship;
                                 }
                                 ShowOwnShip(editId,shipX,shipZ,rot);
                                 target = ownShips[ownShipsModel[editId]];
