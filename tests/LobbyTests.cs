@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10-12: the multiplayer lobby, a match between two players and one against a computer player.</summary>
+/// <summary>The multiplayer lobby, a match between two players and one against a computer player.</summary>
 public class LobbyTests
 {
 	static Game Registered(string name)

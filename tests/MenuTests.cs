@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1-8, 13 and 14: the start, the account, the menus, the end screen and the ads.</summary>
+/// <summary>The start, the account, the menus, the end screen and the ads.</summary>
 public class MenuTests
 {
 	static Game Registered(string name)

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 9, a single game against the computer, and the rules it rests on.</summary>
+/// <summary>A single game against the computer, and the rules it rests on.</summary>
 public class SingleGameTests
 {
 	/// <summary>From the menu into a prepared game: camera zoomed out so the whole board shows.</summary>
